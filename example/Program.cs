@@ -29,7 +29,7 @@ public static unsafe class Program
         Print(canvas);
 
         frame.TestDX();
-        Console.WriteLine("{0:X8} {1:X8}", canvas->Pixels[0], canvas->Pixels[32 * 32 - 1]);
+        Console.WriteLine("{0:X8} {1:X8}", canvas->Pixels[0], canvas->Pixels[canvas->Width * canvas->Height - 1]);
         frame.TerminateWorld();
         frame.Dispose();
         Win32.DestroyWindow(parent);

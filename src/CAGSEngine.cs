@@ -218,7 +218,11 @@ public unsafe struct CAGSFrameObj
     /// </summary>
     private void Draw()
     {
-        for (int i = 0; Cells != null && Canvas != null && i < Size * Size; i++)
+        if (Cells == null || Canvas == null)
+        {
+            return;
+        }
+        for (int i = 0; i < Size * Size; i++)
         {
             Canvas->Pixels[i] = Cells[i] == 1 ? 0xFFFFFFFF : 0xFF000000;
         }
