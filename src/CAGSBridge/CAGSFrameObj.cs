@@ -43,19 +43,15 @@ namespace CAGSBridge
         /// </summary>
         protected override unsafe HandleRef BuildWindowCore(HandleRef hwndParent)
         {
-            HWND__* p = (HWND__*)hwndParent.Handle.ToPointer();
+            HWND__* parent = (HWND__*)hwndParent.Handle.ToPointer();
 
-            Frame.CreateCanvas(p);
-            HWND__* cw = Frame.GetCanvasHWnd();
+            Frame.CreateCanvas(parent);
+            HWND__* canvas = Frame.GetCanvasHWnd();
             // The handle is kept only after CreateCanvas, so GetCanvasHWnd returns the window made
             // for this parent.
-            HWnd = cw;
+            HWnd = canvas;
 
-            IntPtr h = new IntPtr(cw);
-
-            HandleRef hw = new HandleRef(this, h);
-
-            return hw;
+            return new HandleRef(this, new IntPtr(canvas));
         }
 
         /// <summary>
@@ -91,26 +87,20 @@ namespace CAGSBridge
         /// </summary>
         private unsafe void ClearAll()
         {
-            CAGSFrameObj* j;
-
-            j = Instance;
-            if (j != null)
+            if (Instance != null)
             {
-                j->deleteContent();
-                CAGSFrameObj.Delete(j);
+                Instance->deleteContent();
+                CAGSFrameObj.Delete(Instance);
                 Instance = null;
             }
         }
 
         private unsafe void ClearAllNative()
         {
-            CAGSFrameObj* j;
-
-            j = Instance;
-            if (j != null)
+            if (Instance != null)
             {
-                j->deleteContent();
-                CAGSFrameObj.Delete(j);
+                Instance->deleteContent();
+                CAGSFrameObj.Delete(Instance);
                 Instance = null;
             }
         }
