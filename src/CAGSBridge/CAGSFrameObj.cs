@@ -174,14 +174,13 @@ namespace CAGSBridge
 
         public void Dummy()
         {
-            return;
         }
 
         protected virtual void Dispose(bool disposing)
         {
             // If disposing equals true, dispose all managed
             // and unmanaged resources.
-            if (disposing == true)
+            if (disposing)
             {
                 ClearAll();
             }
